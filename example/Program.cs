@@ -13,6 +13,8 @@ public static class MenuScene {
 
     public static T Field<T>(HR_MainMenuHandler menu, string name) where T : class => typeof(HR_MainMenuHandler).GetField(name)?.GetValue(menu) as T;
 
+    public static GameObject[] BestScorePanels(HR_MainMenuHandler menu) => new[] { menu.bestScoreOneWay, menu.bestScoreTwoWay, menu.bestScoreTimeLeft, menu.bestScoreBomb };
+
     // The scene as the engine loads it: every GameObject, Text and Image field holds an object named after the
     // field, every panel hidden; each best-score panel holds a Text.
     public static HR_MainMenuHandler Load() {
@@ -31,7 +33,7 @@ public static class MenuScene {
             if (field.FieldType == typeof(Image)) field.SetValue(menu, go.AddComponent<Image>());
         }
 
-        foreach (GameObject panel in new[] { menu.bestScoreOneWay, menu.bestScoreTwoWay, menu.bestScoreTimeLeft, menu.bestScoreBomb }) {
+        foreach (GameObject panel in BestScorePanels(menu)) {
             panel.SetActive(true);
             panel.transform.parent = menu.modsSelectionMenu.transform;
             new GameObject("Score").AddComponent<Text>().transform.parent = panel.transform;
@@ -63,12 +65,14 @@ public static class MenuScene {
     public static string Button(HR_MainMenuHandler menu, string kind, int index) =>
         Field<Text>(menu, $"Buy{kind}{index}Text").text + (Field<Image>(menu, $"Buy{kind}{index}Image").color == Color.white ? " white" : " red") + (Field<GameObject>(menu, $"Buy{kind}{index}Lock").activeSelf ? " locked" : "");
 
+    public static string[] Buttons(HR_MainMenuHandler menu, string kind) => Enumerable.Range(0, 3).Select(i => Button(menu, kind, i)).ToArray();
+
     public static string Screen(HR_MainMenuHandler menu) {
 
         return $"balance {menu.currency.text} | open: {string.Join(" ", Panels.Where(name => Field<GameObject>(menu, name).activeSelf))}"
-            + $" | cars: {string.Join(", ", Enumerable.Range(0, 3).Select(i => Button(menu, "Car", i)))} | levels: {string.Join(", ", Enumerable.Range(0, 3).Select(i => Button(menu, "Level", i)))}"
+            + $" | cars: {string.Join(", ", Buttons(menu, "Car"))} | levels: {string.Join(", ", Buttons(menu, "Level"))}"
             + $" | success money: {menu.SuccessMoney.text}"
-            + (menu.modsSelectionMenu.activeSelf ? $" | best scores: {string.Join(" ", new[] { menu.bestScoreOneWay, menu.bestScoreTwoWay, menu.bestScoreTimeLeft, menu.bestScoreBomb }.Select(panel => panel.name + "=" + panel.GetComponentInChildren<Text>().text))}" : "");
+            + (menu.modsSelectionMenu.activeSelf ? $" | best scores: {string.Join(" ", BestScorePanels(menu).Select(panel => panel.name + "=" + panel.GetComponentInChildren<Text>().text))}" : "");
 
     }
 

@@ -22,8 +22,6 @@ public class MainMenuTests {
 
     private string[] Lines(string prefix) => output.ToString().Split(Environment.NewLine).Where(line => line.StartsWith(prefix)).ToArray();
 
-    private static string[] Buttons(HR_MainMenuHandler menu, string kind) => Enumerable.Range(0, 3).Select(i => MenuScene.Button(menu, kind, i)).ToArray();
-
     private static string Open(HR_MainMenuHandler menu) => MenuScene.Screen(menu).Split(" | ")[1];
 
     private static (int, int, bool, bool) Purchase(HR_MainMenuHandler menu, string name) =>
@@ -42,8 +40,8 @@ public class MainMenuTests {
         Assert.Equal(2, menu.carIndex);
         Assert.Equal((1, 1), (PlayerPrefs.GetInt("SedanOwned"), PlayerPrefs.GetInt("HighwayOwned")));
         Assert.Equal("open: mainMenu yourCoin download", Open(menu));
-        Assert.Equal(new[] { "Select white", "5000 red locked", "Select white" }, Buttons(menu, "Car"));
-        Assert.Equal(new[] { "Select white", "2500 red locked", "7500 red locked" }, Buttons(menu, "Level"));
+        Assert.Equal(new[] { "Select white", "5000 red locked", "Select white" }, MenuScene.Buttons(menu, "Car"));
+        Assert.Equal(new[] { "Select white", "2500 red locked", "7500 red locked" }, MenuScene.Buttons(menu, "Level"));
     }
 
     [Fact]
@@ -224,7 +222,7 @@ public class MainMenuTests {
         PlayerPrefs.SetInt("bestScoreBomb", 4);
         menu.BestScores();
         Assert.Equal(new[] { "1", "2", "3", "4" },
-            new[] { menu.bestScoreOneWay, menu.bestScoreTwoWay, menu.bestScoreTimeLeft, menu.bestScoreBomb }.Select(panel => panel.GetComponentInChildren<Text>().text));
+            MenuScene.BestScorePanels(menu).Select(panel => panel.GetComponentInChildren<Text>().text));
     }
 
     [Fact]
