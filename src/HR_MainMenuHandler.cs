@@ -421,13 +421,13 @@ public class HR_MainMenuHandler : MonoBehaviour {
     }
 
     /// <summary>
-    /// This checks only the prefs key. When the car is not owned, a purchase is tried instead, and
-    /// the buttons are refreshed to show the result.
+    /// As in CheckCars, a car is owned when its prefs key is set or its unlocked flag is. When the
+    /// car is not owned, a purchase is tried instead, and the buttons are refreshed to show the result.
     /// </summary>
     public void SelectCar(int _carIndex) {
 
         // If car ownedd.
-        if (PlayerPrefs.GetInt(cars[_carIndex].name + "Owned") == 1)
+        if (PlayerPrefs.GetInt(cars[_carIndex].name + "Owned") == 1 || HR_PlayerCars.Instance.cars[_carIndex].unlocked)
         {
 
             // Setting car index to profile.

@@ -45,9 +45,15 @@ public class MainMenuTests {
     }
 
     [Fact]
-    public void ACarThatTheCarListMarksUnlockedShowsSelect() {
+    public void ACarThatTheCarListMarksUnlockedShowsSelectAndIsSelectedWithoutBuying() {
         HR_PlayerCars.Instance.cars[1].unlocked = true;
-        try { Assert.Equal("Select white", MenuScene.Button(MenuScene.Launch(), "Car", 1)); }
+        try {
+            HR_MainMenuHandler menu = MenuScene.Launch();
+            Assert.Equal("Select white", MenuScene.Button(menu, "Car", 1));
+            PlayerPrefs.SetInt("Currency", 5000);
+            menu.SelectCar(1);
+            Assert.Equal((1, 5000, "open: sceneSelectionMenu yourCoin download social"), (PlayerPrefs.GetInt("SelectedPlayerCarIndex"), PlayerPrefs.GetInt("Currency"), Open(menu)));
+        }
         finally { HR_PlayerCars.Instance.cars[1].unlocked = false; }
     }
 
