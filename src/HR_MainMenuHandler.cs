@@ -529,50 +529,50 @@ public class HR_MainMenuHandler : MonoBehaviour {
     /// </summary>
     void CheckAchievement() {
 
-        int _scoreAchieve = PlayerPrefs.GetInt("bestScoreOneWay", 0);
-        if (_scoreAchieve >= 5000)
+        int scoreOneWay = PlayerPrefs.GetInt("bestScoreOneWay", 0);
+        if (scoreOneWay >= 5000)
         {
             Social.ReportProgress("ACHIEVEMENT_ID_ONE_WAY_1", 100, (success) => { });
         }
 
-        if (_scoreAchieve >= 25000)
+        if (scoreOneWay >= 25000)
         {
             Social.ReportProgress("ACHIEVEMENT_ID_ONE_WAY_2", 100, (success) => { });
         }
 
-        if (_scoreAchieve >= 50000)
+        if (scoreOneWay >= 50000)
         {
             Social.ReportProgress("ACHIEVEMENT_ID_ONE_WAY_3", 100, (success) => { });
         }
 
-        int twoAchieve = PlayerPrefs.GetInt("bestScoreTwoWay", 0);
-        if (twoAchieve >= 5000)
+        int scoreTwoWay = PlayerPrefs.GetInt("bestScoreTwoWay", 0);
+        if (scoreTwoWay >= 5000)
         {
             Social.ReportProgress("ACHIEVEMENT_ID_TWO_WAY_1", 100, (success) => { });
         }
 
-        if (twoAchieve >= 25000)
+        if (scoreTwoWay >= 25000)
         {
             Social.ReportProgress("ACHIEVEMENT_ID_TWO_WAY_2", 100, (success) => { });
         }
 
-        if (twoAchieve >= 50000)
+        if (scoreTwoWay >= 50000)
         {
             Social.ReportProgress("ACHIEVEMENT_ID_TWO_WAY_3", 100, (success) => { });
         }
 
-        int _scoreTimeAttack = PlayerPrefs.GetInt("bestScoreTimeAttack", 0);
-        if (_scoreTimeAttack >= 4000)
+        int scoreTimeAttack = PlayerPrefs.GetInt("bestScoreTimeAttack", 0);
+        if (scoreTimeAttack >= 4000)
         {
             Social.ReportProgress("ACHIEVEMENT_ID_TIME_ATTACK_1", 100, (success) => { });
         }
 
-        if (_scoreTimeAttack >= 6000)
+        if (scoreTimeAttack >= 6000)
         {
             Social.ReportProgress("ACHIEVEMENT_ID_TIME_ATTACK_2", 100, (success) => { });
         }
 
-        if (_scoreTimeAttack >= 8000)
+        if (scoreTimeAttack >= 8000)
         {
             Social.ReportProgress("ACHIEVEMENT_ID_TIME_ATTACK_3", 100, (success) => { });
         }
