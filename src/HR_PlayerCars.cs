@@ -16,10 +16,10 @@ public class HR_PlayerCars : ScriptableObject {
     /// <summary>
     /// Listed in the order of the main menu's cars.
     /// </summary>
-    public Cars[] cars;
+    public Car[] cars;
 
     [System.Serializable]
-    public class Cars {
+    public class Car {
         public int price;
         public bool unlocked;
     }
